@@ -105,7 +105,7 @@ public class PhoneNumberMaskPlugin : BasePlugin, IMiscPlugin, IWidgetPlugin
     /// </summary>
     public override string GetConfigurationPageUrl()
     {
-        return $"{_webHelper.GetStoreLocation()}Admin/PhoneNumberMask/Configure";
+        return $"{_webHelper.GetStoreLocation()}Admin/PhoneNumberMaskSettings/Configure";
     }
 
     #endregion

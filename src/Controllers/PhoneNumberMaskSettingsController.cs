@@ -40,7 +40,8 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
 
     public PhoneNumberMaskSettingsController(ISettingService settingService, IStaticCacheManager staticCacheManager, 
         IPermissionService permissionService, ILocalizationService localizationService, INotificationService notificationService, 
-        TestDataPlugin testDataPlugin, MelveVo.Plugin.Misc.PhoneNumberMask.Logger.ZENDATRALogger zendatraLogger)
+        TestDataPlugin testDataPlugin, MelveVo.Plugin.Misc.PhoneNumberMask.Logger.ZENDATRALogger zendatraLogger,
+        PhoneNumberMaskSettings phoneNumberMaskSettings)
     {
         _settingService = settingService;
         _staticCacheManager = staticCacheManager;
@@ -48,7 +49,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
         _localizationService = localizationService;
         _notificationService = notificationService;
         _testDataPlugin = testDataPlugin;
-        _showDebugInfo = false;
+        _showDebugInfo = phoneNumberMaskSettings.showDebugInfo;
         _zendatraLogger = zendatraLogger;
     }
 
@@ -141,7 +142,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
             return AccessDeniedView();
 
         _zendatraLogger.ClearLogFile();
-        return RedirectToAction("Configure", null, new { area = "3" });
+        return RedirectToAction("Configure", null, new { area = "Admin" });
     }
 
     public async Task<IActionResult> GetLogFile()
@@ -153,7 +154,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
         {
             return File(fileContents, "application/json", System.IO.Path.GetFileName(_zendatraLogger.GetLogFilePath()));
         }
-        return RedirectToAction("Configure", null, new { area = "2" });
+        return RedirectToAction("Configure", null, new { area = "Admin" });
     }
 
     public async Task<IActionResult> ExtendTrial()
@@ -176,6 +177,6 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
         {
             _successNotification("Admin.Plugins.Saved");
         }
-        return RedirectToAction("Configure", null, new { area = "0" });
+        return RedirectToAction("Configure", null, new { area = "Admin" });
     }
 }

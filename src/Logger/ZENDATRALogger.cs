@@ -42,6 +42,7 @@ namespace MelveVo.Plugin.Misc.PhoneNumberMask.Logger
                     var fi = new FileInfo(GetLocalLogFilePath());
                     if (fi.Exists && fi.Length > maxLogFileSize)
                         fi.Delete();
+                    fi.Directory.Create();
                     using var fs = new FileStream(fi.FullName, FileMode.Append, FileAccess.Write, FileShare.Read);
                     using var sw = new StreamWriter(fs);
                     await sw.WriteLineAsync(message);
