@@ -65,7 +65,7 @@ app.MapGet("/Admin/Common/Warnings", async (IServiceProvider services) =>
         foreach (var consumer in services.GetServices<IConsumer<SystemWarningCreatedEvent>>())
             await consumer.HandleEventAsync(warnings);
     return Results.Content("<!DOCTYPE html><title>Warnings</title>" + string.Concat(warnings.SystemWarnings
-        .Select(warning => $"<p>{warning.Level}: {(warning.DontEncode ? warning.Text : WebUtility.HtmlEncode(warning.Text))}</p>")), "text/html");
+        .Select(warning => $"<p>{(warning.DontEncode ? warning.Text : WebUtility.HtmlEncode(warning.Text))}</p>")), "text/html");
 });
 
 app.Run();
