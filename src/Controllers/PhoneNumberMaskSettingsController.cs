@@ -152,7 +152,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
         var fileContents = await _zendatraLogger.ReadAllBytesAsync();
         if (fileContents is not null)
         {
-            return File(fileContents, "application/json", System.IO.Path.GetFileName(_zendatraLogger.GetLogFilePath()));
+            return File(fileContents, "text/plain", System.IO.Path.GetFileName(_zendatraLogger.GetLogFilePath()));
         }
         return RedirectToAction("Configure", null, new { area = "Admin" });
     }
@@ -175,7 +175,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
         }
         else
         {
-            _successNotification("Admin.Plugins.Saved");
+            _successNotification(await _localizationService.GetResourceAsync("Admin.Plugins.Saved"));
         }
         return RedirectToAction("Configure", null, new { area = "Admin" });
     }
