@@ -1,4 +1,3 @@
-using System;
 namespace MelveVo.Plugin.Misc.PhoneNumberMask
 {
     public static class PluginLog

@@ -5,9 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 
 using Nop.Web.Framework.Components;
 
-using System;
-using System.Threading.Tasks;
-
 namespace MelveVo.Plugin.Misc.PhoneNumberMask.Components;
 
 [ViewComponent(Name = "WidgetsPhoneNumberMask")]

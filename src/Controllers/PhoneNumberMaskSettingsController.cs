@@ -3,8 +3,6 @@ using MelveVo.Plugin.Misc.PhoneNumberMask.Models;
 
 using Microsoft.AspNetCore.Mvc;
 
-using Newtonsoft.Json.Linq;
-
 using Nop.Core.Caching;
 using Nop.Services.Configuration;
 using Nop.Services.Localization;
@@ -13,10 +11,6 @@ using Nop.Services.Security;
 using Nop.Web.Areas.Admin.Controllers;
 using Nop.Web.Framework.Controllers;
 using Nop.Web.Framework.Extensions;
-
-using System;
-using System.Resources;
-using System.Threading.Tasks;
 
 using ConfigureModel = MelveVo.Plugin.Misc.PhoneNumberMask.Models.ConfigureModel;
 
@@ -40,7 +34,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
 
     public PhoneNumberMaskSettingsController(ISettingService settingService, IStaticCacheManager staticCacheManager, 
         IPermissionService permissionService, ILocalizationService localizationService, INotificationService notificationService, 
-        TestDataPlugin testDataPlugin, MelveVo.Plugin.Misc.PhoneNumberMask.Logger.ZENDATRALogger zendatraLogger,
+        TestDataPlugin testDataPlugin, ZENDATRALogger zendatraLogger,
         PhoneNumberMaskSettings phoneNumberMaskSettings)
     {
         _settingService = settingService;

@@ -1,5 +1,3 @@
-using MelveVo.Plugin.Misc.PhoneNumberMask;
-using Microsoft.AspNetCore.Mvc;
 using Nop.Web.Framework.Models;
 using Nop.Web.Framework.Mvc.ModelBinding;
 
