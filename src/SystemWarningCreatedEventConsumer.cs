@@ -7,16 +7,16 @@ namespace MelveVo.Plugin.Misc.PhoneNumberMask
 
     public class SystemWarningCreatedEventConsumer : IConsumer<SystemWarningCreatedEvent>
     {
-        private readonly TestDataPlugin _TestDataPlugin;
+        private readonly TestDataPlugin _testDataPlugin;
 
-        public SystemWarningCreatedEventConsumer(TestDataPlugin TestDataPlugin)
+        public SystemWarningCreatedEventConsumer(TestDataPlugin testDataPlugin)
         {
-            _TestDataPlugin = TestDataPlugin;
+            _testDataPlugin = testDataPlugin;
         }
 
         public async Task HandleEventAsync(SystemWarningCreatedEvent eventMessage)
         {
-            var message = await _TestDataPlugin.GetMessageAboutLicenceAsync();
+            var message = await _testDataPlugin.GetMessageAboutLicenceAsync();
             if (string.IsNullOrEmpty(message))
                 return;
 

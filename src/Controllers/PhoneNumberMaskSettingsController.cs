@@ -62,14 +62,13 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
         _notificationService.SuccessNotification(message, encode);
     }
 
-    private async Task _getDebugLogMessagesAsync()
+    private async Task _notifyLicenceMessageAsync()
     {
         string message = await _testDataPlugin.GetMessageAboutLicenceAsync();
         if (!string.IsNullOrEmpty(message))
         {
             _errorNotification(message);
         }
-        return;
     }
 
     private async Task LogDebugLogMessagesAsync(string message)
@@ -102,7 +101,7 @@ public class PhoneNumberMaskSettingsController : BaseAdminController
             TrialPeriodEnd = _testDataPlugin.GetTrialPeriodEnd()
         };
 
-        await _getDebugLogMessagesAsync();
+        await _notifyLicenceMessageAsync();
         return View(_viewTemplatePath(nameof(ConfigureModel)), model);
     }
 
